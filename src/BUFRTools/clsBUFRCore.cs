@@ -124,10 +124,10 @@ namespace BUFRTools
             try
             {
                 string tBUFR_DATA_ALL_STR = clsBUFRControl.BUFRLOG_DATA.ToString();
-                // CRLF is folded into commas so that one Split gives one entry per log line. This
-                // also splits any log line that itself holds a comma, so such values reach the
-                // label matching in pieces.
-                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace("\r\n", ",");
+                // The log's line breaks (Environment.NewLine) are folded into commas so that one
+                // Split gives one entry per log line. This also splits any log line that itself
+                // holds a comma, so such values reach the label matching in pieces.
+                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace(Environment.NewLine, ",");
                 string[] tSections = tBUFR_DATA_ALL_STR.Split(',');
                 string tHeader0 = BUFRSection0.DATA_HAISHIN + "," + BUFRSection0.DATA_HAISHIN_CODE + "," + BUFRSection0.DATA_1_4 + "," + BUFRSection0.DATA_8;
 
@@ -312,7 +312,7 @@ namespace BUFRTools
             try
             {
                 string tBUFR_DATA_ALL_STR = clsBUFRControl.BUFRLOG_DATA.ToString();
-                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace("\r\n", ",");
+                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace(Environment.NewLine, ",");
                 string[] tSections = tBUFR_DATA_ALL_STR.Split(',');
                 string tHeader0 = BUFRSection0.DATA_HAISHIN + "," + BUFRSection0.DATA_HAISHIN_CODE + ","
                     + BUFRSection0.DATA_1_4 + "," + BUFRSection0.DATA_8;
@@ -514,7 +514,7 @@ namespace BUFRTools
             try
             {
                 string tBUFR_DATA_ALL_STR = clsBUFRControl.BUFRLOG_DATA.ToString();
-                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace("\r\n", ",");
+                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace(Environment.NewLine, ",");
                 string[] tSections = tBUFR_DATA_ALL_STR.Split(',');
                 string tHeader0 = BUFRSection0.DATA_HAISHIN + "," + BUFRSection0.DATA_HAISHIN_CODE + ","
                     + BUFRSection0.DATA_1_4 + "," + BUFRSection0.DATA_8;
@@ -705,7 +705,7 @@ namespace BUFRTools
             try
             {
                 string tBUFR_DATA_ALL_STR = clsBUFRControl.BUFRLOG_DATA.ToString();
-                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace("\r\n", ",");
+                tBUFR_DATA_ALL_STR = tBUFR_DATA_ALL_STR.Replace(Environment.NewLine, ",");
                 string[] tSections = tBUFR_DATA_ALL_STR.Split(',');
                 string tHeader0 = BUFRSection0.DATA_HAISHIN + "," + BUFRSection0.DATA_HAISHIN_CODE + ","
                     + BUFRSection0.DATA_1_4 + "," + BUFRSection0.DATA_8;

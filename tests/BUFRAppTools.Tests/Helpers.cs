@@ -52,6 +52,9 @@ namespace BUFRAppTools.Tests
         /// </summary>
         public static int RunMain(Action<frm006_SelectOut> answer, params string[] args)
         {
+            // A new user's settings: all items chosen, the default formulas.
+            File.Delete(Path.Combine(SettingsDir, "SelectCategorys.dat"));
+            File.Delete(Path.Combine(SettingsDir, "MathFormula.dat"));
             EventHandler idle = null;
             idle = (sender, e) =>
             {
