@@ -6,7 +6,7 @@ namespace BUFRTools
 {
 	/// <summary>
 	/// Reads section 1 of the file into static fields. It then derives the UTC timestamp and its
-	/// local-time form, which the rest of the tool uses as the file's creation time.
+	/// Japan-time form, which the rest of the tool uses as the file's creation time.
 	/// </summary>
 	[ComVisible(false)]
 	class BUFRSection1
@@ -100,10 +100,10 @@ namespace BUFRTools
             DATA_BASE_TIME    = new DateTime(DATA_16_17, DATA_18, DATA_19, DATA_20, DATA_21, DATA_22, DateTimeKind.Utc); 
             DATA_BASE_TIMESTR = DATA_BASE_TIME.ToString("yyyy/MM/dd HH:mm:ss");
             //日本時間
-            DATA_JAPAN_TIME    = TimeZoneInfo.ConvertTimeFromUtc(DATA_BASE_TIME, TimeZoneInfo.Local); 
+            DATA_JAPAN_TIME    = DATA_BASE_TIME.AddHours(9);
             DATA_JAPAN_TIMESTR = DATA_JAPAN_TIME.ToString("yyyy/MM/dd HH:mm:ss");
 
-            // The shared date fields are all taken from the local time, not from UTC. Each is
+            // The shared date fields are all taken from Japan time, not from UTC. Each is
             // zero-padded: month, day, hour and minute use two digits, and the year uses four.
             clsBUFRCore.gBUFR_MakeDateTime = DATA_JAPAN_TIMESTR;
             clsBUFRCore.gBUFR_MakeDateYYYY = DATA_JAPAN_TIME.ToString("yyyy");

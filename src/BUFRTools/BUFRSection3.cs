@@ -131,10 +131,10 @@ namespace BUFRTools {
 			// Fixed at 24 to match the descriptor reads above; it does not depend on the value in
 			// octets 1 to 3.
 			CategorysCounts = 24;
-			// The extra 2-byte value is read only when octets 1 to 3 hold exactly 56; for any
+			// The padding octet 56 is read only when octets 1 to 3 hold exactly 56; for any
 			// other value the stream stays at octet 56.
 			if (DATA_1_3 == 56) {
-				Octets56 = BUFRNumbers.int2(raf);
+				Octets56 = BUFRNumbers.int1(raf);
 			}
 			if (clsBUFRControl.BUFRLOG_FLAG) Output_Section3_A_LogFile();
 			flag = true;
@@ -294,7 +294,12 @@ namespace BUFRTools {
 				}
 				// Operands stay as strings until they are used, so x is replaced at that point. A
 				// formula that is only "x" therefore ends here as the string "x".
-				res = Convert.ToDouble(pStack.Pop().ToString());
+				aux = pStack.Pop().ToString();
+				if (aux == "x" || aux == "X") {
+					res = x;
+				} else {
+					res = Convert.ToDouble(aux);
+				}
 				return res;
 			} catch (Exception e) {
 				ex = e.Message;

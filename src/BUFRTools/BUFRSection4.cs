@@ -91,8 +91,9 @@ namespace BUFRTools
             string lWorkStr;
 
             // Reset before any read, so even a call that fails on its length check leaves the
-            // count at 0.
+            // count at 0, and a message without X entries finds no time from an earlier one.
             DUMP_MAXCOUNTS = 0;
+            DATA009 = DATA010 = DATA011 = DATA012 = DATA013 = null;
             clsBUFRControl.BUFRLOG_DATA.Append("[ SECTION 4 ]");
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
             DATA_1_3 = BUFRNumbers.int3(raf);
@@ -392,14 +393,17 @@ namespace BUFRTools
             }
 
             // The time fields come from the last X entry read, so with several X entries the
-            // earlier times are overwritten. If DataXLoopMax was zero, DATA009 to DATA013 still
-            // hold whatever a previous call left, or null on the first call, and Int32.Parse
-            // throws instead of returning false.
+            // earlier times are overwritten. A message without any X entry has no time and
+            // returns false.
+            if (DATA009 == null)
+            {
+                return lWorkBol;
+            }
             DATA_BASE_TIME = new DateTime(Int32.Parse(DATA009), Int32.Parse(DATA010), Int32.Parse(DATA011),Int32.Parse(DATA012), Int32.Parse(DATA013),0,0, DateTimeKind.Utc);
             DATA_BASE_TIMESTR = DATA_BASE_TIME.ToString("yyyy/MM/dd HH:mm:ss");
-            // The decoded fields are built as UTC, then shifted to the machine's local zone. The
-            // gBUFR_Date values below therefore depend on the running machine's time zone setting.
-            DATA_JAPAN_TIME = TimeZoneInfo.ConvertTimeFromUtc(DATA_BASE_TIME, TimeZoneInfo.Local);
+            // The decoded fields are built as UTC, then shifted to Japan time (UTC+9, no summer
+            // time), whatever the running machine's time zone.
+            DATA_JAPAN_TIME = DATA_BASE_TIME.AddHours(9);
             DATA_JAPAN_TIMESTR = DATA_JAPAN_TIME.ToString("yyyy/MM/dd HH:mm:ss");
 			clsBUFRCore.gBUFR_DateYYYY = DATA_JAPAN_TIME.ToString("yyyy");
             clsBUFRCore.gBUFR_DateMMMM = DATA_JAPAN_TIME.ToString("MM");
@@ -421,58 +425,57 @@ namespace BUFRTools
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
             clsBUFRControl.BUFRLOG_DATA.AppendFormat("      4    : {0}", DATA_4);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            // The format string has no {0} placeholder, so the value argument is not printed, and
-            // only the label and " : " appear. Each X and Y block repeats the last parsed values
-            // rather than the values for each entry.
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_8_9 + " : ", DATA001);
+            // Each X and Y block repeats the last parsed values rather than the values for each
+            // entry.
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_8_9 + " : {0}", DATA001);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_10_11 + " : ", DATA002);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_10_11 + " : {0}", DATA002);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_12_13 + " : ", DATA003);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_12_13 + " : {0}", DATA003);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_14_15 + " : ", DATA004);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_14_15 + " : {0}", DATA004);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_16_17 + " : ", DATA005);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_16_17 + " : {0}", DATA005);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_18_19 + " : ", DATA006);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_18_19 + " : {0}", DATA006);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_22_23 + " : ", DATA008);
+            clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_22_23 + " : {0}", DATA008);
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
             for (Int32 k = 0; k < DataXLoopMax; k++)
             {
                 clsBUFRControl.BUFRLOG_DATA.AppendFormat("DATA SUBSET X : {0}", (k + 1));
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_24_25 + " : ", DATA009);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_24_25 + " : {0}", DATA009);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_26_27 + " : ", DATA010);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_26_27 + " : {0}", DATA010);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_28_29 + " : ", DATA011);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_28_29 + " : {0}", DATA011);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_30_31 + " : ", DATA012);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_30_31 + " : {0}", DATA012);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_32_33 + " : ", DATA013);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_32_33 + " : {0}", DATA013);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_34_35 + " : ", DATA014);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_34_35 + " : {0}", DATA014);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_36_37 + " : ", DATA015);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_36_37 + " : {0}", DATA015);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_40_41 + " : ", DATA017);
+                clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_40_41 + " : {0}", DATA017);
                 clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
                 for (Int32 m = 0; m < DataYLoopMax; m++)
                 {
                     clsBUFRControl.BUFRLOG_DATA.AppendFormat("DATA SUBSET Y : {0}", (m + 1));
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_42_43 + " : ", DATA018);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_42_43 + " : {0}", DATA018);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_46_47 + " : ", DATA020);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_46_47 + " : {0}", DATA020);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_48_49 + " : ", DATA021);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_48_49 + " : {0}", DATA021);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_50_51 + " : ", DATA022);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_50_51 + " : {0}", DATA022);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_52_53 + " : ", DATA023);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_52_53 + " : {0}", DATA023);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
-                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_54_55 + " : ", DATA024);
+                    clsBUFRControl.BUFRLOG_DATA.AppendFormat(BUFRSection3.DATA_54_55 + " : {0}", DATA024);
                     clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
 
                 }

@@ -217,10 +217,9 @@ namespace BUFRTools
                 if (!Directory.Exists(Get_Directory_Name(aOutFile))) Directory.CreateDirectory(Get_Directory_Name(aOutFile));
                 using (StreamWriter outfile = new StreamWriter(aOutFile, aAppendFlagNow, Encoding.Default))
                 {
-                    // The headers follow the caller's aAppendFlag, not aAppendFlagNow. With
-                    // aAppendFlag false, the three header lines are written again on every call,
-                    // even while appending.
-                    if (aAppendFlag == false)
+                    // With the caller's aAppendFlag false, the three header lines start each new
+                    // or rewritten file, and a message appended to a file already begun adds none.
+                    if (aAppendFlag == false && outfile.BaseStream.Length == 0)
                     {
                         outfile.WriteLine(tHeader0);
                         outfile.WriteLine(tHeader1);

@@ -142,6 +142,7 @@ namespace BUFRTools
 					// through either name changes both.
 					DEF_FILE_TYPE = DEF_FILE_TYPE_01; // 出力ファイル種別
 					DEF_TIMESELECT_TYPE = DEF_TIMESELECT_TYPE_01;
+					retryb = true;
 					break;
 				default:
 					BUFR_PROGTYPE_ERROR = -9000; //Jpn    処理プログラム番号　エラー 

@@ -196,7 +196,7 @@ namespace BUFRTools
 					}
 				}
 				// クラスBUFR地点データ読み込み
-				READ_Category_Data(BUFRSection3.CategorysCounts);
+				functionReturnValue = READ_Category_Data(BUFRSection3.CategorysCounts);
 			}
 			catch (System.Exception excep)
 			{

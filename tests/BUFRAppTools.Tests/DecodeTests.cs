@@ -60,10 +60,14 @@ namespace BUFRAppTools.Tests
             Assert.Equal(6, lines.Count(l => l.StartsWith("0 21 030 : ")));
             Assert.Equal(6, BUFRSection4.DUMP_MAXCOUNTS);
             Assert.Contains("   1 --   4: 7777", lines);
+
+            clsBUFRControl.BUFRLOG_DATA.Clear();
+            BUFRSection4.Output_Section4_A_LogFile();
+            Assert.Contains("0 01 002 : 580" + Environment.NewLine, clsBUFRControl.BUFRLOG_DATA.ToString());
         }
 
         [Fact]
-        public void ReadData_SkipsAnOptionalSection2()
+        public void ReadData_SkipsAnOptionalSection2AndAPaddingOctet()
         {
             byte[] sample = File.ReadAllBytes(Helpers.Sample);
             // Section 1 starts after the 18-character heading and section 0's 8 octets; its
@@ -76,10 +80,18 @@ namespace BUFRAppTools.Tests
 
             Assert.Equal(Codes, Section3Codes());
             Assert.Equal(6, BUFRSection4.DUMP_MAXCOUNTS);
+
+            // Section 3 of 56 octets, the last one padding.
+            data = sample.Take(103).Concat(new byte[] { 0 }).Concat(sample.Skip(103)).ToArray();
+            data[50] = 56;
+
+            clsBUFRControl.BUFR_ReadData(WriteFile(data));
+
+            Assert.Equal(6, BUFRSection4.DUMP_MAXCOUNTS);
         }
 
         [Fact]
-        public void ReadData_ThrowsOnAFileWithoutMarkerOrWithAShortSection4()
+        public void ReadData_ThrowsOnAFileWithoutMarkerOrWithAShortOrTimelessSection4()
         {
             string noMarker = WriteFile(System.Text.Encoding.ASCII.GetBytes("IUPC41 RJTD 010000 no message here"));
             Assert.Throws<ApplicationException>(() => clsBUFRControl.BUFR_ReadData(noMarker));
@@ -89,6 +101,12 @@ namespace BUFRAppTools.Tests
             ApplicationException ex = Assert.Throws<ApplicationException>(() => clsBUFRControl.BUFR_ReadData(shortSection4));
             Assert.Contains("section 4", ex.Message);
             Assert.Contains("[ SECTION 4 ] LENGTH ERROR", clsBUFRControl.BUFRLOG_DATA.ToString());
+
+            // Section 3 counts no station, so section 4 holds no time.
+            byte[] noStation = sample.ToArray();
+            noStation[52] = noStation[53] = 0;
+            ex = Assert.Throws<ApplicationException>(() => clsBUFRControl.BUFR_ReadData(WriteFile(noStation)));
+            Assert.Contains("section 4", ex.Message);
         }
 
         [Fact]

@@ -16,6 +16,8 @@ namespace BUFRAppTools.Tests
             Assert.Equal(20, clsMathCalc.evaluacion("(2+3)*x", 4));
             Assert.Equal(64, clsMathCalc.evaluacion("2^3^2", 0));
             Assert.Equal(4, clsMathCalc.evaluacion("Sqrt(x)", 16));
+            Assert.Equal(7, clsMathCalc.evaluacion("x", 7));
+            Assert.Equal(7, clsMathCalc.evaluacion("(x)", 7));
             Assert.Equal(0, clsMathCalc.evaluacion("2+*", 5));
         }
 
@@ -89,7 +91,7 @@ namespace BUFRAppTools.Tests
         {
             clsBUFRDataType.Select_Application_Type(1);
             clsBUFRControl.BUFR_ReadData(Helpers.Sample);
-            DateTime day = TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2017, 1, 1, 3, 0, 0, DateTimeKind.Utc), TimeZoneInfo.Local);
+            DateTime day = new DateTime(2017, 1, 1, 12, 0, 0);
             string dir = Helpers.NewFolder();
             string file = Path.Combine(dir, "out.CSV");
             string target = Path.Combine(dir, day.ToString("yyyy"), day.ToString("MM"), day.ToString("dd"), "out.CSV");
@@ -133,10 +135,10 @@ namespace BUFRAppTools.Tests
         [Fact]
         public void DataType_SelectsTheWindProfilerAndMarksOtherFiles()
         {
-            clsBUFRDataType.Select_Application_Type(9);
+            Assert.False(clsBUFRDataType.Select_Application_Type(9));
             Assert.Equal(-9000, clsBUFRDataType.BUFR_PROGTYPE_ERROR);
 
-            clsBUFRDataType.Select_Application_Type(1);
+            Assert.True(clsBUFRDataType.Select_Application_Type(1));
             Assert.Equal(0, clsBUFRDataType.BUFR_PROGTYPE_ERROR);
             Assert.Equal("F212", clsBUFRDataType.RSIRIAL_GROUP);
             Assert.Equal("WINPROBUFR", clsBUFRDataType.PROGRAM_NAME);

@@ -10,21 +10,21 @@ namespace BUFRAppTools.Tests
         static readonly string SecondBlock = Helpers.Data("data/IUPC41_RJTD_010000_201701010300000_002.send");
         static readonly string SecondDay = Helpers.Data("data/IUPC41_RJTD_010000_201701020300000_001.send");
 
-        /// <summary>The sample's time of 03:00 UTC as the program dates its output.</summary>
-        static DateTime Local(int day)
+        /// <summary>The sample's time of 03:00 UTC in Japan time, as the program dates its output.</summary>
+        static DateTime Japan(int day)
         {
-            return TimeZoneInfo.ConvertTimeFromUtc(new DateTime(2017, 1, day, 3, 0, 0, DateTimeKind.Utc), TimeZoneInfo.Local);
+            return new DateTime(2017, 1, day, 12, 0, 0);
         }
 
         static string MessageCsv(string outDir, int day)
         {
-            DateTime t = Local(day);
+            DateTime t = Japan(day);
             return Path.Combine(outDir, t.ToString("yyyy"), t.ToString("MM"), t.ToString("dd"), "IUPC41010000_" + t.ToString("yyyyMMdd_HHmmss") + ".CSV");
         }
 
         static string SplitCsv(string outDir, string key)
         {
-            return Path.Combine(outDir, Local(1).ToString("yyyy"), key + "_IUPC41.CSV");
+            return Path.Combine(outDir, Japan(1).ToString("yyyy"), key + "_IUPC41.CSV");
         }
 
         static void Ok(frm006_SelectOut form)
