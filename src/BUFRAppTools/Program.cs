@@ -64,7 +64,7 @@ namespace BUFRAppTools
             }
 
             clsBUFRCore.DATA_MATH_CAL_FLAG = clsCommon.gDATA_MATH_CAL_FLAG;
-            clsBUFRCore.FILE_WTITE_APPEND_FLAG = clsCommon.gVIEW_AppendData;
+            clsBUFRCore.FILE_WRITE_APPEND_FLAG = clsCommon.gVIEW_AppendData;
 
             // The converters take only the folder of this path.
             string outFile = clsCommon.DEF_OUTPUT_DIR + "\\" + clsBUFRCore.gBUFR_JAPAN_FILE_DATETIME_STR;

@@ -396,8 +396,8 @@ namespace BUFRAppTools
             try
             {
                 // Delete All Files 
-                string[] files22 = Directory.GetFiles(aFilePath.Trim(), aFileType.Trim());
-                foreach (String file in files22)
+                string[] files = Directory.GetFiles(aFilePath.Trim(), aFileType.Trim());
+                foreach (String file in files)
                 {
                     // delete file
                     File.Delete(file);

@@ -404,7 +404,7 @@ namespace BUFRAppTools
                     }
                 }
                 //	予約領域は必ず変換する。
-                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_ROCK_DATA - 1; i++) {
+                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_LOCK_DATA - 1; i++) {
                     BUFRTools.clsParameterCategorys.SELECT_OUT[i] = 1;
                 }
                 // The selection is written from the local array filled by the loop above.
@@ -427,7 +427,7 @@ namespace BUFRAppTools
         /// matches the code combo or its name matches the name combo. Choosing "all" in either
         /// combo ticks every row.
         /// </summary>
-        private void Button5_Click(System.Object sKey, System.EventArgs e)
+        private void Button5_Click(System.Object sender, System.EventArgs e)
         {
             try {
                 string CCode = cmbCName.Text.Trim();
@@ -442,7 +442,7 @@ namespace BUFRAppTools
                     }
                 }
                 //	予約領域は必ず変換する。
-                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_ROCK_DATA - 1; i++) {
+                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_LOCK_DATA - 1; i++) {
                     DataGridView1.Rows[i].Cells[1].Value = true;
                 }
             }
@@ -455,7 +455,7 @@ namespace BUFRAppTools
         /// Ticks every row. The reserved rows are included automatically, so no separate pass is
         /// needed here.
         /// </summary>
-        private void Button1_Click(System.Object sKey, System.EventArgs e)
+        private void Button1_Click(System.Object sender, System.EventArgs e)
         {
             try {
                 int iMAX = DataGridView1.Rows.Count;
@@ -480,7 +480,7 @@ namespace BUFRAppTools
                     DataGridView1.Rows[i].Cells[1].Value = false;
                 }
                 //	予約領域は必ず変換する。
-                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_ROCK_DATA - 1; i++) {
+                for (int i = 0; i <= BUFRTools.clsParameterCategorys.SELECT_LOCK_DATA - 1; i++) {
                     DataGridView1.Rows[i].Cells[1].Value = true;
                 }
             }

@@ -57,7 +57,7 @@ namespace BUFRTools
             clsBUFRControl.BUFRLOG_DATA.Append("[ SECTION 5 ]");
             clsBUFRControl.BUFRLOG_DATA.Append(Environment.NewLine);
 
-            int fiveCount = 0;
+            int sevenCount = 0;
             while (raf.Position < raf.Length)
             {
                 sbyte thisByte = (sbyte)raf.ReadByte();
@@ -68,15 +68,15 @@ namespace BUFRTools
                 // 55 is ASCII '7'. Four consecutive '7' bytes form the end marker, and any other
                 // byte restarts the count. Example: 7,7,X,7,7,7,7 matches only on the last byte.
                 if (thisByte == 55)
-                    fiveCount++;
+                    sevenCount++;
                 else
                 {
                     {
-                        fiveCount = 0;
+                        sevenCount = 0;
                     }
                 }
 
-                if (fiveCount == 4)
+                if (sevenCount == 4)
                 {
                     DATA_1_4 = 7777;
 

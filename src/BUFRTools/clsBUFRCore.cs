@@ -38,7 +38,7 @@ namespace BUFRTools
         public static bool START_BUFR_FLAG = true;
         public static bool START_BUFRTIME_FLAG = true;
 
-        public static int FILE_WTITE_APPEND_FLAG = 0;
+        public static int FILE_WRITE_APPEND_FLAG = 0;
 
         public static int DATA_MATH_CAL_FLAG = 0;
 
@@ -68,7 +68,7 @@ namespace BUFRTools
             Core_BUFR_DataDumpA_OutFileCore = aOutFile;
             Core__BUFR_DataDumpA_AppendFlagCore = aAppendFlag;
 
-            RunParallelGRIBCore(BUFR_DataDumpACore, "Core_BUFR_DataDumpA");
+            RunBUFRCore(BUFR_DataDumpACore, "Core_BUFR_DataDumpA");
         }
         public static int BUFR_DataDumpACore()
         {
@@ -92,10 +92,10 @@ namespace BUFRTools
                     int iWrite_flag = outputAction.Invoke(aOutFile, aAppendFlag);
                     if (iWrite_flag != 0)
                     {
-                        throw new NotSupportedException("Grib2 failed to find data of record");
+                        throw new NotSupportedException("BUFR failed to find data of record");
                     }
                 }
-                // The return code of RunParallelGRIBCore's action is discarded there. ERROR_CODE
+                // The return code of RunBUFRCore's action is discarded there. ERROR_CODE
                 // 9020 is the only trace of a failure left for callers.
                 GC.Collect();
 
@@ -211,7 +211,7 @@ namespace BUFRTools
                     }
                 }
                 if (DATA_MATH_CAL_FLAG == 1)
-                    Counv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
+                    Conv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
                 StringBuilder sbResults = new StringBuilder();
 
                 if (!Directory.Exists(Get_Directory_Name(aOutFile))) Directory.CreateDirectory(Get_Directory_Name(aOutFile));
@@ -261,7 +261,7 @@ namespace BUFRTools
             Core_BUFR_DataDumpTM1_OutFileCore = aOutFile;
             Core__BUFR_DataDumpTM1_AppendFlagCore = aAppendFlag;
 
-            RunParallelGRIBCore(BUFR_DataDumpTM1Core, "Core_BUFR_DataDumpTM1");
+            RunBUFRCore(BUFR_DataDumpTM1Core, "Core_BUFR_DataDumpTM1");
         }
         public static int BUFR_DataDumpTM1Core()
         {
@@ -298,13 +298,13 @@ namespace BUFRTools
         {
             int rc = -1;
             bool aAppendFlagNow = true;
-            // The first call truncates unless FILE_WTITE_APPEND_FLAG is 1. From then on, each new
+            // The first call truncates unless FILE_WRITE_APPEND_FLAG is 1. From then on, each new
             // key value resets the mode the same way, so a run that splits by time starts each key
             // file fresh unless append mode is set.
             if (START_BUFRTIME_FLAG == true)
             {
                 aAppendFlagNow = false;
-                if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                 START_BUFRTIME_FLAG = false;
             }
 
@@ -381,7 +381,7 @@ namespace BUFRTools
                     }
                 }
                 if (DATA_MATH_CAL_FLAG == 1)
-                    Counv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
+                    Conv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
 
                 // The "0000" seed means a first row whose key is literally "0000" does not switch
                 // files and goes to the default 0000_<key>.CSV with the mode set at entry.
@@ -414,7 +414,7 @@ namespace BUFRTools
                             if (!Directory.Exists(Get_Directory_Name(tWritefileName))) Directory.CreateDirectory(Get_Directory_Name(tWritefileName));
 
                             aAppendFlagNow = false;
-                            if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                            if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                         }
                     }
                     else
@@ -466,7 +466,7 @@ namespace BUFRTools
             Core_BUFR_DataDumpTM2_OutFileCore = aOutFile;
             Core__BUFR_DataDumpTM2_AppendFlagCore = aAppendFlag;
 
-            RunParallelGRIBCore(BUFR_DataDumpTM2Core, "Core_BUFR_DataDumpTM2");
+            RunBUFRCore(BUFR_DataDumpTM2Core, "Core_BUFR_DataDumpTM2");
         }
         public static int BUFR_DataDumpTM2Core()
         {
@@ -506,7 +506,7 @@ namespace BUFRTools
             if (START_BUFRTIME_FLAG == true)
             {
                 aAppendFlagNow = false;
-                if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                 START_BUFRTIME_FLAG = false;
             }
 
@@ -582,7 +582,7 @@ namespace BUFRTools
                     }
                 }
                 if (DATA_MATH_CAL_FLAG == 1)
-                    Counv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
+                    Conv_MathCal_Data(tSetIdx, tBUFRsec3Value.Length, ref tDataArry);
 
                 string tTempBeforDataTime0 = "0000";
                 string tTempBeforDataTime = "0000";
@@ -608,7 +608,7 @@ namespace BUFRTools
                             if (!Directory.Exists(Get_Directory_Name(tWritefileName))) Directory.CreateDirectory(Get_Directory_Name(tWritefileName));
 
                             aAppendFlagNow = false;
-                            if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                            if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                         }
                     }
                     else
@@ -658,7 +658,7 @@ namespace BUFRTools
             Core_BUFR_DataDumpTM3_OutFileCore = aOutFile;
             Core__BUFR_DataDumpTM3_AppendFlagCore = aAppendFlag;
 
-            RunParallelGRIBCore(BUFR_DataDumpTM3Core, "Core_BUFR_DataDumpTM3");
+            RunBUFRCore(BUFR_DataDumpTM3Core, "Core_BUFR_DataDumpTM3");
         }
         public static int BUFR_DataDumpTM3Core()
         {
@@ -697,7 +697,7 @@ namespace BUFRTools
             if (START_BUFRTIME_FLAG == true)
             {
                 aAppendFlagNow = false;
-                if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                 START_BUFRTIME_FLAG = false;
             }
 
@@ -800,7 +800,7 @@ namespace BUFRTools
                             if (!Directory.Exists(Get_Directory_Name(tWritefileName))) Directory.CreateDirectory(Get_Directory_Name(tWritefileName));
 
                             aAppendFlagNow = false;
-                            if (FILE_WTITE_APPEND_FLAG == 1) aAppendFlagNow = true;
+                            if (FILE_WRITE_APPEND_FLAG == 1) aAppendFlagNow = true;
                         }
                     }
                     else
@@ -848,7 +848,7 @@ namespace BUFRTools
         /// Column 0 is never converted because it serves as the TM1 file key and the leading
         /// column.
         /// </summary>
-        public static void Counv_MathCal_Data(int aiSetIdx, int ajSetIdx, ref string[,] aOutStr)
+        public static void Conv_MathCal_Data(int aiSetIdx, int ajSetIdx, ref string[,] aOutStr)
         {
             int conv_X;
             double conv_Y;
@@ -898,7 +898,7 @@ namespace BUFRTools
         /// Runs the action with the working directory set to the assembly folder, then restores it.
         /// The action's int result is ignored.
         /// </summary>
-        public static void RunParallelGRIBCore(Func<int> action, string label)
+        public static void RunBUFRCore(Func<int> action, string label)
         {
             int iCc = 0;
             System.GC.Collect();

@@ -106,7 +106,7 @@ namespace BUFRTools
 		/// </summary>
 		public static bool Select_Application_Type(int aAppType)
 		{
-			bool retryb = false;
+			bool tRtn = false;
 			BUFR_PROGTYPE_NUMBER = aAppType;
 			BUFR_PROGTYPE_ERROR = 0;
 			APP_NAME = "";
@@ -142,14 +142,14 @@ namespace BUFRTools
 					// through either name changes both.
 					DEF_FILE_TYPE = DEF_FILE_TYPE_01; // 出力ファイル種別
 					DEF_TIMESELECT_TYPE = DEF_TIMESELECT_TYPE_01;
-					retryb = true;
+					tRtn = true;
 					break;
 				default:
 					BUFR_PROGTYPE_ERROR = -9000; //Jpn    処理プログラム番号　エラー 
 					return false;
 			} //(BUFR_PROGTYPE_NUMBER)
 
-			return retryb;
+			return tRtn;
 
 		} //(aAppType As Integer) As Boolean
 
@@ -160,7 +160,7 @@ namespace BUFRTools
 		/// </summary>
 		public static bool Select_BUFR_DataType(string aFilename)
 		{
-			bool retryb = false;
+			bool tRtn = false;
 			BUFR_DATATYPE_ERROR = 0;
 			FILE_TYPE_NAME = "";
 			// Cleared up front so a failed call leaves no section layout from a previous file.
@@ -229,17 +229,17 @@ namespace BUFRTools
 					SECTION3_CASE = TYPE_CASE01[3];
 					SECTION4_CASE = TYPE_CASE01[4];
 					SECTION5_CASE = TYPE_CASE01[5];
-					retryb = true;
+					tRtn = true;
 					break;
 
 				default:
 					BUFR_DATATYPE_ERROR = -9000;
 					BUFR_DATATYPE_NUMBER = 0;
-					retryb = false;
+					tRtn = false;
 					break;
 			} //(BUFR_DATATYPE_NUMBER)
 
-			return retryb;
+			return tRtn;
 		} //(aFilename As String) As Boolean
 	} //clsBUFRDataType
 } //namespace BUFRTools

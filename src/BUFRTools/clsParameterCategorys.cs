@@ -32,7 +32,7 @@ namespace BUFRTools
         /// Count of leading items that are always output; both the reader and the writer force
         /// flags 0 to 16 to 1.
         /// </summary>
-        public static int SELECT_ROCK_DATA = 17;
+        public static int SELECT_LOCK_DATA = 17;
 
 
         /// <summary>
@@ -268,10 +268,10 @@ namespace BUFRTools
 
                 // 出力フラグを微調整
 				int l = 0;
-				// The first SELECT_ROCK_DATA items are always output, whatever the file says.
-				// aMaxCnt must be at least SELECT_ROCK_DATA, or this loop throws and -1000 is
+				// The first SELECT_LOCK_DATA items are always output, whatever the file says.
+				// aMaxCnt must be at least SELECT_LOCK_DATA, or this loop throws and -1000 is
 				// returned.
-				for (l = 0; l <= SELECT_ROCK_DATA - 1; l++)
+				for (l = 0; l <= SELECT_LOCK_DATA - 1; l++)
 				{
 					SELECT_OUT[l] = 1;
 				}
@@ -396,7 +396,7 @@ namespace BUFRTools
 			{
                 int l = 0;
                 //プログラム固定の地点データは常に出力
-                for (l = 0; l <= SELECT_ROCK_DATA - 1; l++)
+                for (l = 0; l <= SELECT_LOCK_DATA - 1; l++)
                 {
                     aSELECT_OUT[l] = 1;
                 }
