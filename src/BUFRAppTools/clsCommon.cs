@@ -146,10 +146,8 @@ namespace BUFRAppTools
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                
-                string err = e.Message;
                 return -1;
             }
             return 0;
@@ -178,10 +176,8 @@ namespace BUFRAppTools
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-
-                string err = e.Message;
                 return -1;
             }
             return 0;
@@ -199,9 +195,8 @@ namespace BUFRAppTools
                 Process targetProcess = Process.GetProcessById(aProcId);
                 targetProcess.Kill();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string err = e.Message;
                 return -1;
             }
             return 0;
@@ -297,9 +292,8 @@ namespace BUFRAppTools
                     Application.DoEvents();
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string aErr = e.Message;
             }
 
 
@@ -406,10 +400,8 @@ namespace BUFRAppTools
 
                 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aws = ex.Message;
-
                 return false;
             }
             return true;

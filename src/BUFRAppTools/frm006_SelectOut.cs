@@ -410,9 +410,8 @@ namespace BUFRAppTools
                 // The selection is written from the local array filled by the loop above.
                 BUFRTools.clsParameterCategorys.WRITE_Category_Data(mSELECT_OUT);
             }
-            catch (Exception ex) {
+            catch (Exception) {
                 clsCommon.gOk_CancelFlag = false;
-                string str = ex.Message;
                 System.Windows.Forms.MessageBox.Show("設定に失敗しました。", "設定確認", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
             this.Close();
@@ -446,8 +445,7 @@ namespace BUFRAppTools
                     DataGridView1.Rows[i].Cells[1].Value = true;
                 }
             }
-            catch (Exception ex) {
-                string str = ex.Message;
+            catch (Exception) {
                 System.Windows.Forms.MessageBox.Show("条件を変換に失敗しました。", "条件を変換確認", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
@@ -463,8 +461,7 @@ namespace BUFRAppTools
                     DataGridView1.Rows[i].Cells[1].Value = true;
                 }
             }
-            catch (Exception ex) {
-                string str = ex.Message;
+            catch (Exception) {
                 System.Windows.Forms.MessageBox.Show("[すべて変換する]に失敗しました。", "[すべて変換する]確認", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }
@@ -484,8 +481,7 @@ namespace BUFRAppTools
                     DataGridView1.Rows[i].Cells[1].Value = true;
                 }
             }
-            catch (Exception ex) {
-                string str = ex.Message;
+            catch (Exception) {
                 System.Windows.Forms.MessageBox.Show("[すべて変換しない]に失敗しました。", "[すべて変換しない]確認", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
             }
         }

@@ -222,9 +222,7 @@ namespace BUFRTools {
 			String[] s;
 			String s1;
 			double res;
-			String ex;
 			try {
-				i = 0;
 				// Must be created before postfijo runs, because postfijo pushes operators onto it.
 				pStack = new System.Collections.Stack();
 				s = postfijo(aMathStr);
@@ -301,8 +299,7 @@ namespace BUFRTools {
 					res = Convert.ToDouble(aux);
 				}
 				return res;
-			} catch (Exception e) {
-				ex = e.Message;
+			} catch (Exception) {
 				return 0;
 			}
 		}

@@ -60,7 +60,7 @@ namespace BUFRTools
             int sevenCount = 0;
             while (raf.Position < raf.Length)
             {
-                sbyte thisByte = (sbyte)raf.ReadByte();
+                int thisByte = raf.ReadByte();
                 length++;
 
 

@@ -100,9 +100,8 @@ namespace BUFRTools
                 GC.Collect();
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string StrMessage = e.Message;
                 ERROR_CODE = 9020;
                 return -9999;
             }
@@ -176,8 +175,6 @@ namespace BUFRTools
                 int tSetIdx = 0;
                 int tLineIdx = 0;
 
-                tSection4_start = false;
-                tSetIdx = 0;
                 foreach (string tLineStr in tSections)
                 {
                     // Once the Section 4 marker is seen, every later line is checked against the
@@ -245,9 +242,8 @@ namespace BUFRTools
 
                 rc = 0;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 rc = -9000;
             }
 
@@ -285,9 +281,8 @@ namespace BUFRTools
                 GC.Collect();
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string StrMessage = e.Message;
                 ERROR_CODE = 9020;
                 return -9999;
             }
@@ -356,8 +351,6 @@ namespace BUFRTools
                 int tSetIdx = 0;
                 int tLineIdx = 0;
 
-                tSection4_start = false;
-                tSetIdx = 0;
                 foreach (string tLineStr in tSections)
                 {
                     if (tLineStr.IndexOf("[ SECTION 4 ]") >= 0) tSection4_start = true;
@@ -450,9 +443,8 @@ namespace BUFRTools
                 }
                 rc = 0;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 rc = -9000;
             }
 
@@ -490,9 +482,8 @@ namespace BUFRTools
                 GC.Collect();
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string StrMessage = e.Message;
                 ERROR_CODE = 9020;
                 return -9999;
             }
@@ -557,8 +548,6 @@ namespace BUFRTools
                 int tSetIdx = 0;
                 int tLineIdx = 0;
 
-                tSection4_start = false;
-                tSetIdx = 0;
                 foreach (string tLineStr in tSections)
                 {
                     if (tLineStr.IndexOf("[ SECTION 4 ]") >= 0) tSection4_start = true;
@@ -642,9 +631,8 @@ namespace BUFRTools
 
                 rc = 0;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 rc = -9000;
             }
 
@@ -681,9 +669,8 @@ namespace BUFRTools
                 GC.Collect();
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string StrMessage = e.Message;
                 ERROR_CODE = 9020;
                 return -9999;
             }
@@ -748,8 +735,6 @@ namespace BUFRTools
                 int tSetIdx = 0;
                 int tLineIdx = 0;
 
-                tSection4_start = false;
-                tSetIdx = 0;
                 foreach (string tLineStr in tSections)
                 {
                     if (tLineStr.IndexOf("[ SECTION 4 ]") >= 0) tSection4_start = true;
@@ -834,9 +819,8 @@ namespace BUFRTools
 
                 rc = 0;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 rc = -9000;
             }
 
@@ -889,9 +873,8 @@ namespace BUFRTools
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
             }
         }
         /// <summary>
@@ -900,7 +883,6 @@ namespace BUFRTools
         /// </summary>
         public static void RunBUFRCore(Func<int> action, string label)
         {
-            int iCc = 0;
             System.GC.Collect();
             string CurrentDirectoryStr = System.Environment.CurrentDirectory;
             string GetCurrentDirectoryStr = System.IO.Directory.GetCurrentDirectory();
@@ -909,8 +891,7 @@ namespace BUFRTools
 
             try
             {
-                iCc = 0;
-                iCc = action.Invoke();
+                action.Invoke();
             }
             catch (AggregateException exGS)
             {
@@ -956,9 +937,8 @@ namespace BUFRTools
                 aOutIdo = ido - ido * 0.00010694999946281314 + keido * 0.000017464000848121941 + 0.0046017002314329147;
                 aOutKeido = keido - aIdo * 0.000046037999709369615 - keido * 0.00008304299990413710 + 0.010040000081062317;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 ERROR_CODE = 9320;
                 return -1;
             }
@@ -978,9 +958,8 @@ namespace BUFRTools
                 aOutIdo = ido + ido * 0.00010695999662857503 - keido * 0.000017467000361648388 - 0.0046020001173019409;
                 aOutKeido = keido + aIdo * 0.000046047000068938360 + keido * 0.00008304900256916880 - 0.010041000321507454;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 ERROR_CODE = 9330;
                 return -1;
             }
@@ -1012,10 +991,8 @@ namespace BUFRTools
                 tFilePath = null;
                 tFileName = null;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string StrMessage = ex.Message;
-
                 ERROR_CODE = 9340;
                 return -1;
             }
@@ -1029,10 +1006,8 @@ namespace BUFRTools
                 }
                 File.Move(aFileName, tCsvFile);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aaa = ex.Message;
-
                 return -2;
             }
             tCsvFile = null;
@@ -1053,9 +1028,8 @@ namespace BUFRTools
 
                 System.IO.File.Delete(aInputFile);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
                 return -1;
             }
             return 0;
@@ -1146,7 +1120,6 @@ namespace BUFRTools
             }
 
             int tCheckStr = 0;
-            int iCnt = 0;
             int tCheckIdx = 0;
             int tAddCount = 0;
 
@@ -1177,9 +1150,8 @@ namespace BUFRTools
                     TempdataValue[k] = files[k];
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string aa = ex.Message;
             }
             int TempValue_Idx = aCnt;
 

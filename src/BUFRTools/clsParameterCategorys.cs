@@ -43,7 +43,6 @@ namespace BUFRTools
 		{
 			int functionReturnValue = 0;
 			int i = 0;
-			string LOGDATA = null;
 			
 			try
 			{
@@ -198,12 +197,11 @@ namespace BUFRTools
 				// クラスBUFR地点データ読み込み
 				functionReturnValue = READ_Category_Data(BUFRSection3.CategorysCounts);
 			}
-			catch (System.Exception excep)
+			catch (System.Exception)
 			{
 				// Any exception, including an index past an array's end, is reported only through
 				// this return code.
 				functionReturnValue = -2000;
-				LOGDATA = excep.Message;
 			}
 			
 			return functionReturnValue;
@@ -216,7 +214,6 @@ namespace BUFRTools
 		public static int READ_Category_Data(int aMaxCnt)
 		{
 			int functionReturnValue = 0;
-			string LOGDATA = null;
 			
 			try
 			{
@@ -277,10 +274,9 @@ namespace BUFRTools
 				}
 
 			}
-			catch (System.Exception excep)
+			catch (System.Exception)
 			{
 				functionReturnValue = -1000;
-				LOGDATA = excep.Message;
 			}
 			
 			return functionReturnValue;
@@ -293,7 +289,6 @@ namespace BUFRTools
         public static int READ_MathFormula_Data(int aMaxCnt)
         {
             int functionReturnValue = 0;
-            string LOGDATA = null;
 
             try
             {
@@ -371,10 +366,9 @@ namespace BUFRTools
                     }
                 }
             }
-            catch (System.Exception excep)
+            catch (System.Exception)
             {
                 functionReturnValue = -1000;
-                LOGDATA = excep.Message;
             }
 
             return functionReturnValue;
@@ -387,8 +381,6 @@ namespace BUFRTools
 		public static int WRITE_Category_Data(int[] aSELECT_OUT)
 		{
 			int functionReturnValue = 0;
-			
-			string LOGDATA = null;
 			
 			string fname = null;
 			
@@ -413,10 +405,9 @@ namespace BUFRTools
                     sw.Dispose();
                 }
 			}
-			catch (System.Exception excep)
+			catch (System.Exception)
 			{
 				functionReturnValue = -1000;
-				LOGDATA = excep.Message;
 			}
 
 			return functionReturnValue;
@@ -430,8 +421,6 @@ namespace BUFRTools
         public static int WRITE_MathFormula_Data(string[] aSELECT_CAL)
         {
             int functionReturnValue = 0;
-
-            string LOGDATA = null;
 
             string fname = null;
 
@@ -450,10 +439,9 @@ namespace BUFRTools
                     sw.Dispose();
                 }
             }
-            catch (System.Exception excep)
+            catch (System.Exception)
             {
                 functionReturnValue = -1000;
-                LOGDATA = excep.Message;
             }
             return functionReturnValue;
         }
