@@ -162,7 +162,7 @@ namespace BUFRTools
                 tHeader3 = tBUFRsec3Value[0];
                 // Column 0 is always written. Columns 1..23 appear only where SELECT_OUT is 1, and
                 // the data rows below use the same rule so that headers and values line up.
-                for (int i = 1; i < 24; i++)
+                for (int i = 1; i < tBUFRsec3Value.Length; i++)
                 {
                     if (clsParameterCategorys.SELECT_OUT[i] == 1)
                         tHeader3 += "," + tBUFRsec3Value[i];
